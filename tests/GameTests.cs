@@ -1,0 +1,61 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Plays the scripts in the example's scene, as a player would.</summary>
+public class GameTests {
+    static CardFlip[] Cards() => Scene.gc.canvas.Find("Card").GetComponentsInChildren<CardFlip>();
+
+    static void AssertGrid(int[] ys, int[] xs) =>
+        Assert.Equal(from y in ys from x in xs select (x, y),
+            Cards().Select(c => c.GetComponent<RectTransform>().anchoredPosition).Select(p => ((int)p.x, (int)p.y)));
+
+    static string Face(CardFlip card) => card.GetComponent<Image>().sprite.name;
+
+    static bool Shown(string name) => Scene.gc.canvas.Find(name).gameObject.activeSelf;
+
+    static string TimeText() => Scene.gc.canvas.Find("time").GetComponent<Text>().text;
+
+    static void OpenAllPairs() {
+        foreach (var card in Cards().OrderBy(c => c.num)) {
+            Scene.Press(card.card.ToString());
+        }
+    }
+
+    [Fact]
+    public void DealingLaysEachLevelsGridFaceDown() {
+        Scene.Build();
+        var cards = Cards();
+        Assert.Equal(new[] { 1, 1, 2, 2, 3, 3 }, cards.Select(c => c.num).OrderBy(n => n));
+        Assert.All(cards, c => Assert.Equal("back", Face(c)));
+        AssertGrid(new[] { 150, -150 }, new[] { -330, 0, 330 });
+        Assert.Equal("10", TimeText());
+
+        Scene.gc.level = 2;
+        Scene.gc.StartGame();
+        AssertGrid(new[] { 150, -150 }, new[] { -450, -150, 150, 450 });
+        Scene.gc.level = 3;
+        Scene.gc.StartGame();
+        Assert.Equal(new[] { 1, 1, 2, 2, 3, 3, 4, 4, 5, 5, 6, 6 }, Cards().Select(c => c.num).OrderBy(n => n));
+        AssertGrid(new[] { 300, 0, -300 }, new[] { -450, -150, 150, 450 });
+    }
+
+    [Fact]
+    public void TimeRunningOutShowsGameOverAndRetryDealsAgain() {
+        Scene.Build();
+        Engine.Frame(1);
+        Scene.Press("retry");
+        Assert.Equal("9", TimeText());
+        Engine.Frame(9);
+        Assert.Equal("0", TimeText());
+        Assert.True(Shown("game over") && Shown("retry"));
+        Assert.Equal(0, Time.timeScale);
+
+        Scene.Press("retry");
+        Assert.False(Shown("game over") || Shown("retry"));
+        Assert.Equal("10", TimeText());
+        Assert.Equal(1, Scene.gc.level);
+        Assert.Equal(6, Cards().Length);
+    }
+}
