@@ -38,6 +38,7 @@ public class GameController : MonoBehaviour {
     public void StartGame() {
         panel.SetActive(false);
         retry.SetActive(false);
+        lastCard = -1;
         // This undoes the timeScale of 0 set by a cleared level or a timeout. Otherwise the
         // restarted level would stay frozen.
         Time.timeScale = 1;

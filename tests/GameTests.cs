@@ -58,4 +58,52 @@ public class GameTests {
         Assert.Equal(1, Scene.gc.level);
         Assert.Equal(6, Cards().Length);
     }
+
+    [Fact]
+    public void FlippingWaitsForAPartnerAndMatchesOrTurnsBack() {
+        Scene.Build();
+        var cards = Cards();
+        var first = cards.First(c => c.card != 0);
+        var other = cards.First(c => c.num != first.num);
+        var pair = cards.First(c => c.num == first.num && c != first);
+        Scene.Press(first.card.ToString());
+        Assert.Equal("face" + first.num, Face(first));
+        Assert.Equal(first.card, Scene.gc.lastCard);
+        Scene.Press(other.card.ToString());
+        Assert.Equal("face" + other.num, Face(other));
+        Engine.Frame(0.2f);
+        Assert.Equal("back", Face(first));
+        Assert.Equal("back", Face(other));
+        Scene.Press(first.card.ToString());
+        Scene.Press(pair.card.ToString());
+        Engine.Frame(0.2f);
+        Assert.Equal("face" + first.num, Face(pair));
+        Assert.Equal(4, Scene.gc.closeCard);
+
+        Scene.Press(other.card.ToString());
+        Engine.Frame(10);
+        Scene.Press("retry");
+        Scene.Press(Cards()[1].card.ToString());
+        Assert.Equal(1, Scene.gc.lastCard);
+        Assert.Equal(6, Scene.gc.closeCard);
+    }
+
+    [Fact]
+    public void ClearingEachLevelShowsNextAndThenTheCompletionScreen() {
+        Scene.Build();
+        OpenAllPairs();
+        Assert.True(Shown("next"));
+        Assert.Equal(0, Time.timeScale);
+        Assert.Equal(2, Scene.gc.level);
+        Scene.Press("next");
+        Assert.False(Shown("next"));
+        Assert.Equal(8, Cards().Length);
+        OpenAllPairs();
+        Scene.Press("next");
+        OpenAllPairs();
+        Scene.Press("next");
+        Assert.True(Shown("completion"));
+        Assert.False(Shown("time") || Shown("next"));
+        Assert.Empty(Cards());
+    }
 }
