@@ -90,7 +90,7 @@ namespace UnityEngine {
     }
 
     public class Transform : Component {
-        public Transform parent { get; private set; }
+        internal Transform parent;
         internal List<Transform> children = new List<Transform>();
 
         public string name => gameObject.name;

@@ -50,7 +50,10 @@ public class GameTests {
         Engine.Frame(9);
         Assert.Equal("0", TimeText());
         Assert.True(Shown("game over") && Shown("retry"));
-        Assert.Equal(0, Time.timeScale);
+        Engine.Frame(5);
+        Assert.Equal("0", TimeText());
+        Scene.Press("0");
+        Assert.Equal("back", Face(Cards()[0]));
 
         Scene.Press("retry");
         Assert.False(Shown("game over") || Shown("retry"));
