@@ -34,6 +34,11 @@ public class CardFlip : MonoBehaviour {
     }
 
     public void Flip() {
+        // A card that already shows its face, or any card while a mismatched pair waits to turn
+        // back, takes no flip.
+        if (img.sprite == gc.sps[num] || gc.turningBack) {
+            return;
+        }
         // lastCard of -1 means no card is waiting for a partner, so this flip becomes the first of
         // a pair.
         if (gc.lastCard == -1) {
@@ -49,6 +54,7 @@ public class CardFlip : MonoBehaviour {
                 gc.closeCard -= 2;
             } else {
                 img.sprite = gc.sps[num];
+                gc.turningBack = true;
                 // The short pause lets the second face show before NoSample turns both back to
                 // sps[0].
                 Invoke("NoSample", 0.2f);
@@ -67,6 +73,7 @@ public class CardFlip : MonoBehaviour {
         GameObject.Find("card_" + gc.lastCard).GetComponent<Image>().sprite = gc.sps[0];
 
         gc.lastCard = -1;
+        gc.turningBack = false;
         
     }
 }

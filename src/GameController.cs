@@ -12,6 +12,8 @@ public class GameController : MonoBehaviour {
 
     public int lastNum;
 
+    public bool turningBack;
+
     public Sprite[] sps;
 
     public int closeCard;
@@ -39,6 +41,7 @@ public class GameController : MonoBehaviour {
         panel.SetActive(false);
         retry.SetActive(false);
         lastCard = -1;
+        turningBack = false;
         // This undoes the timeScale of 0 set by a cleared level or a timeout. Otherwise the
         // restarted level would stay frozen.
         Time.timeScale = 1;

@@ -22,6 +22,10 @@ public class TimeController : MonoBehaviour {
 
     // Update is called once per frame
     void Update() {
+        // While a cleared level or a timeout freezes time, the shown count stays as it was.
+        if (Time.timeScale == 0) {
+            return;
+        }
         // The count is whole seconds since startTime, and GameController resets startTime each
         // time a level is dealt.
         time = (int)(Time.time - startTime);

@@ -69,11 +69,14 @@ public class GameTests {
         var first = cards.First(c => c.card != 0);
         var other = cards.First(c => c.num != first.num);
         var pair = cards.First(c => c.num == first.num && c != first);
+        var third = cards.First(c => c.num != first.num && c.num != other.num);
+        Scene.Press(first.card.ToString());
         Scene.Press(first.card.ToString());
         Assert.Equal("face" + first.num, Face(first));
         Assert.Equal(first.card, Scene.gc.lastCard);
         Scene.Press(other.card.ToString());
         Assert.Equal("face" + other.num, Face(other));
+        Scene.Press(pair.card.ToString());
         Engine.Frame(0.2f);
         Assert.Equal("back", Face(first));
         Assert.Equal("back", Face(other));
@@ -83,8 +86,10 @@ public class GameTests {
         Assert.Equal("face" + first.num, Face(pair));
         Assert.Equal(4, Scene.gc.closeCard);
 
+        Engine.Frame(9.5f);
         Scene.Press(other.card.ToString());
-        Engine.Frame(10);
+        Scene.Press(third.card.ToString());
+        Engine.Frame(0.15f);
         Scene.Press("retry");
         Scene.Press(Cards()[1].card.ToString());
         Assert.Equal(1, Scene.gc.lastCard);
@@ -95,7 +100,9 @@ public class GameTests {
     public void ClearingEachLevelShowsNextAndThenTheCompletionScreen() {
         Scene.Build();
         OpenAllPairs();
+        Scene.Press("0");
         Assert.True(Shown("next"));
+        Assert.Equal("10", TimeText());
         Assert.Equal(0, Time.timeScale);
         Assert.Equal(2, Scene.gc.level);
         Scene.Press("next");
