@@ -55,9 +55,9 @@ public class CardFlip : MonoBehaviour {
             } else {
                 img.sprite = gc.sps[num];
                 gc.turningBack = true;
-                // The short pause lets the second face show before NoSample turns both back to
+                // The short pause lets the second face show before TurnBack turns both back to
                 // sps[0].
-                Invoke("NoSample", 0.2f);
+                Invoke("TurnBack", 0.2f);
             }
         }
         // Once closeCard reaches zero every pair is open, so the level is counted as cleared and
@@ -68,7 +68,7 @@ public class CardFlip : MonoBehaviour {
             Time.timeScale = 0;
         }
     }
-    void NoSample() {
+    void TurnBack() {
         img.sprite = gc.sps[0];
         GameObject.Find("card_" + gc.lastCard).GetComponent<Image>().sprite = gc.sps[0];
 
